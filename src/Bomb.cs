@@ -1,0 +1,7 @@
+public class Bomb : Cube
+{
+    private void Awake()
+    {
+        collideMode = CollideMode.Not;
+    }
+}

@@ -1,0 +1,7 @@
+public class CrossBomb : Cube
+{
+    private void Awake()
+    {
+        collideMode = CollideMode.Not;
+    }
+}

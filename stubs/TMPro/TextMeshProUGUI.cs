@@ -1,0 +1,7 @@
+// Stand-in for TextMeshPro's TextMeshProUGUI, the UI text.
+namespace TMPro
+{
+    public class TextMeshProUGUI : TMP_Text
+    {
+    }
+}
