@@ -411,10 +411,9 @@ public class GameController : MonoBehaviour
             AudioManager.PlaySFX(colorRoundSfx, AudioManager.AudioOutput.Voice);
         }
 
-        // The first branch is reached only at exactly 90. From 91 to 150 it is 30, below 90 it is
-        // 20 (every value up to 330 outside that band), and above 330 it is 10.
+        // Up to 90 it is 60, from 91 to 150 it is 30, up to 330 it is 20, and above 330 it is 10.
         int bonusFrequency = 999;
-        if (adjustedRound2 == 90)
+        if (adjustedRound2 <= 90)
         {
             bonusFrequency = 60;
         }
@@ -541,9 +540,8 @@ public class GameController : MonoBehaviour
                             }
                             else
                             {
-                                // This path sets spawnedCube but leaves success false, so the loop
-                                // below spawns another block.
                                 spawnedCube = SpawnBlockAtCoodinate(new Coordinate(2, 2), true);
+                                success = spawnedCube != null;
                             }
                         }
 
@@ -1050,10 +1048,7 @@ public class GameController : MonoBehaviour
 
         bool isFobbidden = false;
         bool blockOnGrid = GetIfCubeOnGrid<Cube>(coordinate, out myCube);
-        // preventGameOver starts false and is tested before it is set, so the game-over branch
-        // below never runs. The isPreventGameOver argument is not read.
-        bool preventGameOver = false;
-        // PreventGameOver = false
+        bool preventGameOver = isPreventGameOver;
 
         int x = 0;
         int y = 0;
@@ -2608,6 +2603,7 @@ public class GameController : MonoBehaviour
 
     public void OnSwitchMute()
     {
+        AudioListener.volume = AudioListener.volume > 0 ? 0 : 1;
     }
 
     public void OnOpenURL(string url)

@@ -1,5 +1,7 @@
 // Test helper: a fresh scene as the host loads it, with a repeatable board and empty PlayerPrefs.
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -42,4 +44,45 @@ static class Scene
     }
 
     public static T Field<T>(string name) => HostScreen.Field<T>(GameController.instance, name);
+
+    public static void SetField(string name, object value)
+    {
+        typeof(GameController).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(GameController.instance, value);
+    }
+
+    /// <summary>
+    /// Calls a method of GameController by name; out arguments come back in args.
+    /// </summary>
+    public static object Call(string name, params object[] args)
+    {
+        MethodInfo method = typeof(GameController).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+            .First(m => m.Name == name && m.GetParameters().Length == args.Length);
+        return method.Invoke(GameController.instance, args);
+    }
+
+    /// <summary>
+    /// Lays the board out as the host prints it, top row first, through the game's own spawn methods.
+    /// </summary>
+    public static void Lay(params string[] rows)
+    {
+        Call("Clear");
+        var player = Field<Player>("player");
+        Field<List<Cube>>("allCube").Add(player);
+        for (int y = 0; y < rows.Length; y++)
+        {
+            for (int x = 0; x < rows[y].Length; x++)
+            {
+                var c = new Coordinate(x, rows.Length - 1 - y);
+                switch (rows[y][x])
+                {
+                    case 'P': player.MoveToCoordinate(c, true, 0); break;
+                    case 'B': Call("SpawnBlockAtCoodinate", c, false); break;
+                    case 'X': Call("SpawnBlockAtCoodinate", c, true); break;
+                    case 'o': Call("SpawnBombAtCoodinate", c); break;
+                    case '+': Call("SpawnCrossBombAtCoordinate", c); break;
+                }
+            }
+        }
+        Engine.Seconds(1);
+    }
 }
