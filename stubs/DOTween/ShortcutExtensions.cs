@@ -65,18 +65,6 @@ namespace DG.Tweening
             return new Tweener(target, duration, () => from = target.color, t => target.color = Color.LerpUnclamped(from, endValue, t));
         }
 
-        public static Tweener DOColor(this Light target, Color endValue, float duration)
-        {
-            Color from = default;
-            return new Tweener(target, duration, () => from = target.color, t => target.color = Color.LerpUnclamped(from, endValue, t));
-        }
-
-        public static Tweener DOColor(this Graphic target, Color endValue, float duration)
-        {
-            Color from = default;
-            return new Tweener(target, duration, () => from = target.color, t => target.color = Color.LerpUnclamped(from, endValue, t));
-        }
-
         public static Tweener DOFade(this Graphic target, float endValue, float duration)
         {
             float from = 0;

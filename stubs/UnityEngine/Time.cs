@@ -8,11 +8,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static double timeAsDouble { get; private set; }
 
-        public static float time
-        {
-            get { return (float)timeAsDouble; }
-        }
-
         internal static void Advance(float realSeconds)
         {
             unscaledDeltaTime = realSeconds;
