@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -48,18 +47,8 @@ public class ControlTests
     public void OpenURLPrintsTheAddress()
     {
         Scene.Load();
-        TextWriter console = System.Console.Out;
-        var output = new StringWriter();
-        System.Console.SetOut(output);
-        try
-        {
-            Scene.Run("url http://localhost/help");
-        }
-        finally
-        {
-            System.Console.SetOut(console);
-        }
-        Assert.Contains("Open URL: http://localhost/help", output.ToString());
+        string output = Scene.Logged(() => Scene.Run("url http://localhost/help"));
+        Assert.Contains("Open URL: http://localhost/help", output);
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 // Test helper: a fresh scene as the host loads it, with a repeatable board and empty PlayerPrefs.
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -84,5 +85,24 @@ static class Scene
             }
         }
         Engine.Seconds(1);
+    }
+
+    /// <summary>
+    /// What play writes to the console.
+    /// </summary>
+    public static string Logged(System.Action play)
+    {
+        TextWriter console = System.Console.Out;
+        var log = new StringWriter();
+        System.Console.SetOut(log);
+        try
+        {
+            play();
+        }
+        finally
+        {
+            System.Console.SetOut(console);
+        }
+        return log.ToString();
     }
 }

@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -15,22 +14,6 @@ public class SessionTests
             "oBBBB");
         Scene.SetField("round", 0);
         return Scene.Run("down");
-    }
-
-    static string Logged(System.Action play)
-    {
-        TextWriter console = System.Console.Out;
-        var log = new StringWriter();
-        System.Console.SetOut(log);
-        try
-        {
-            play();
-        }
-        finally
-        {
-            System.Console.SetOut(console);
-        }
-        return log.ToString();
     }
 
     [Fact]
@@ -55,7 +38,7 @@ public class SessionTests
         string screen = Scene.Run("continue");
         Assert.StartsWith("state=Game ", screen);
         Assert.NotEqual(Scene.Board(screen), Scene.Board(Scene.Run("up")));
-        string log = Logged(() =>
+        string log = Scene.Logged(() =>
         {
             BoxInWithADownSwipe("Bo+oo");
             screen = Scene.Run("wait 3");
@@ -88,13 +71,13 @@ public class SessionTests
     public void AnInterstitialComesEveryFourthGameButNotForVipOrOnANewBestScore()
     {
         Scene.Load();
-        string none = Logged(() => Scene.Run("start", "giveup", "start", "giveup"));
-        string third = Logged(() => Scene.Run("start", "giveup"));
+        string none = Scene.Logged(() => Scene.Run("start", "giveup", "start", "giveup"));
+        string third = Scene.Logged(() => Scene.Run("start", "giveup"));
         Assert.DoesNotContain("interstitial", none);
         Assert.Contains("Ads: no interstitial ad could be loaded", third);
         Assert.Equal(4, Scene.Field<int>("adsCD"));
         Scene.SetField("adsCD", 1);
-        none = Logged(() =>
+        none = Scene.Logged(() =>
         {
             AdManager.SetVIP(true);
             Scene.Run("start", "giveup");
