@@ -14,11 +14,9 @@ public static class SceneBuilder
         new GameObject("Main Camera").AddComponent<Camera>();
         GameController game = new GameObject("GameController").AddComponent<GameController>();
         Wire(game);
-        Transform environment = (Transform)typeof(GameController).GetField("environment", InstanceFields).GetValue(game);
-        var player = (Player)typeof(GameController).GetField("player", InstanceFields).GetValue(game);
-        player.transform.SetParent(environment);
+        HostScreen.Field<Player>(game, "player").transform.SetParent(HostScreen.Field<Transform>(game, "environment"));
         // The scene keeps the loading panel hidden until the game shows it.
-        ((CanvasGroup)typeof(GameController).GetField("loadingPanel", InstanceFields).GetValue(game)).gameObject.SetActive(false);
+        HostScreen.Field<CanvasGroup>(game, "loadingPanel").gameObject.SetActive(false);
         return game;
     }
 

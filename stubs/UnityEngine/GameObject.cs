@@ -21,10 +21,6 @@ namespace UnityEngine
             Engine.gameObjects.Add(this);
         }
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public bool activeInHierarchy
         {
             get { return !IsDead && activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
