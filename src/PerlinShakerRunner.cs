@@ -46,7 +46,7 @@ public class PerlinShakerRunner : MonoBehaviour
 
             yield return null;
 
-            if (shakeIds[target] != id)
+            if (!shakeIds.TryGetValue(target, out int current) || current != id)
             {
                 yield break;
             }

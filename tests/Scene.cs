@@ -88,20 +88,34 @@ static class Scene
     }
 
     /// <summary>
-    /// What play writes to the console.
+    /// What play writes to the console, or to the error output.
     /// </summary>
-    public static string Logged(System.Action play)
+    public static string Logged(System.Action play, bool errors = false)
     {
-        TextWriter console = System.Console.Out;
+        TextWriter console = errors ? System.Console.Error : System.Console.Out;
         var log = new StringWriter();
-        System.Console.SetOut(log);
+        if (errors)
+        {
+            System.Console.SetError(log);
+        }
+        else
+        {
+            System.Console.SetOut(log);
+        }
         try
         {
             play();
         }
         finally
         {
-            System.Console.SetOut(console);
+            if (errors)
+            {
+                System.Console.SetError(console);
+            }
+            else
+            {
+                System.Console.SetOut(console);
+            }
         }
         return log.ToString();
     }

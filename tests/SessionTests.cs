@@ -33,9 +33,13 @@ public class SessionTests
     {
         Scene.Load();
         Scene.Run("start");
-        BoxInWithADownSwipe("Bo+oo");
-        Assert.Contains("[continue? ", Scene.Run("wait 2"));
-        string screen = Scene.Run("continue");
+        string screen = null;
+        Assert.Equal("", Scene.Logged(() =>
+        {
+            BoxInWithADownSwipe("Bo+oo");
+            Assert.Contains("[continue? ", Scene.Run("wait 2"));
+            screen = Scene.Run("continue");
+        }, true));
         Assert.StartsWith("state=Game ", screen);
         Assert.NotEqual(Scene.Board(screen), Scene.Board(Scene.Run("up")));
         string log = Scene.Logged(() =>
