@@ -93,29 +93,16 @@ static class Scene
     public static string Logged(System.Action play, bool errors = false)
     {
         TextWriter console = errors ? System.Console.Error : System.Console.Out;
+        System.Action<TextWriter> redirect = errors ? System.Console.SetError : System.Console.SetOut;
         var log = new StringWriter();
-        if (errors)
-        {
-            System.Console.SetError(log);
-        }
-        else
-        {
-            System.Console.SetOut(log);
-        }
+        redirect(log);
         try
         {
             play();
         }
         finally
         {
-            if (errors)
-            {
-                System.Console.SetError(console);
-            }
-            else
-            {
-                System.Console.SetOut(console);
-            }
+            redirect(console);
         }
         return log.ToString();
     }

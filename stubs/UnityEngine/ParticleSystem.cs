@@ -1,10 +1,10 @@
-// Stand-in for Unity's ParticleSystem: no particles; isPlaying until main.duration of game time has passed since Play;
+// Stand-in for Unity's ParticleSystem: no particles; isPlaying for 5 s of game time after Play;
 // main.startColor and emission.rateOverTime keep what is set.
 namespace UnityEngine
 {
     public class ParticleSystem : Component
     {
-        float duration = 5f;
+        const float duration = 5f;
         MinMaxGradient startColor;
         MinMaxCurve rateOverTime;
         bool playing;
@@ -37,12 +37,6 @@ namespace UnityEngine
             internal MainModule(ParticleSystem system)
             {
                 this.system = system;
-            }
-
-            public float duration
-            {
-                get { return system.duration; }
-                set { system.duration = value; }
             }
 
             public MinMaxGradient startColor
