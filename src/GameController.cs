@@ -335,17 +335,17 @@ public class GameController : MonoBehaviour
         allCube.Clear();
         blockList.Clear();
 
-        float memberX = gameSize * 0.5f;
-        float remainZ = memberX % 1;
-        environment.localPosition = new Vector3(memberX, 0, memberX);
-        float tableX = memberX - remainZ;
+        float halfSize = gameSize * 0.5f;
+        float halfSizeFraction = halfSize % 1;
+        environment.localPosition = new Vector3(halfSize, 0, halfSize);
+        float tableX = halfSize - halfSizeFraction;
         table.localPosition = new Vector3(tableX, table.localPosition.y, tableX);
 
         tableOffset = new Vector3(this.environment.position.x, 0, this.environment.position.z);
 
         lastScoreLevel = 0;
 
-        int placement = Mathf.RoundToInt(memberX);
+        int placement = Mathf.RoundToInt(halfSize);
         player.MoveToCoordinate(Coordinate.One * placement, true, 0.25f);
 
         fullBombHint.localPosition = Vector3.up * -20;
@@ -388,13 +388,13 @@ public class GameController : MonoBehaviour
         int degradeCycleCount = 0;
 
 
-        // Outside slide play, adjustedRound is fixed at 1 and only the Block branch runs.
-        // adjustedRound2 still follows the real round.
+        // Outside slide play, adjustedRound is fixed at 1 and only the Block branch runs. The
+        // step still follows the real round.
         int adjustedRound = isSlidePlay ? round : 1;
 
         // Each bomb round plus block round counts as one step. round starts at -20, so this value
         // is negative for the first 20 rounds.
-        int adjustedRound2 = Mathf.FloorToInt(round / 2f);
+        int step = Mathf.FloorToInt(round / 2f);
 
         if (round - lastColorRound >= colorRoundFrequency)
         {
@@ -413,15 +413,15 @@ public class GameController : MonoBehaviour
 
         // Up to 90 it is 60, from 91 to 150 it is 30, up to 330 it is 20, and above 330 it is 10.
         int bonusFrequency = 999;
-        if (adjustedRound2 <= 90)
+        if (step <= 90)
         {
             bonusFrequency = 60;
         }
-        else if (adjustedRound2 <= 150 && adjustedRound2 > 90)
+        else if (step <= 150 && step > 90)
         {
             bonusFrequency = 30;
         }
-        else if (adjustedRound2 <= 330)
+        else if (step <= 330)
         {
             bonusFrequency = 20;
         }
@@ -432,9 +432,9 @@ public class GameController : MonoBehaviour
 
         // Rounds to 0, 1 or 2. Example: 149 gives 1.49, which rounds to 1, and 150 gives 2. Past
         // 150, multiples of 90 become level 3.
-        int bonusLevel = Mathf.RoundToInt(Mathf.Clamp(adjustedRound2 / 100f, 0f, 2f));
+        int bonusLevel = Mathf.RoundToInt(Mathf.Clamp(step / 100f, 0f, 2f));
 
-        if (adjustedRound2 > 150 && adjustedRound2 % 90 == 0)
+        if (step > 150 && step % 90 == 0)
         {
             bonusLevel = 3;
         }
@@ -446,7 +446,7 @@ public class GameController : MonoBehaviour
         if (adjustedRound % 2 == 0 && adjustedRound >= 0) //Bomb
         {
             AudioClip sfxToPlay = spawnBombSfx;
-            if (adjustedRound2 % 10 == 0) //嘗試生成FullBomb
+            if (step % 10 == 0) //嘗試生成FullBomb
             {
                 sfxToPlay = spawnFullBombSfx;
                 SpawnFullBomb();
@@ -456,9 +456,9 @@ public class GameController : MonoBehaviour
                 success = SpawnBombRandomly(out spawnedCube);
             }
 
-            int r = Mathf.FloorToInt((round + 1) / 2f);
+            int nextStep = Mathf.FloorToInt((round + 1) / 2f);
 
-            bool condition = r % bonusFrequency == 0 && adjustedRound2 > 0;
+            bool condition = nextStep % bonusFrequency == 0 && step > 0;
 
             if (condition)
             {
@@ -474,7 +474,7 @@ public class GameController : MonoBehaviour
             {
                 if (adjustedRound % 4 == 1)
                 {
-                    bool condition = adjustedRound2 % bonusFrequency == 0 && adjustedRound2 > 0;
+                    bool condition = step % bonusFrequency == 0 && step > 0;
 
                     if (condition)
                     {
@@ -503,20 +503,20 @@ public class GameController : MonoBehaviour
                             // An ordinary Block there is swapped for a bonus one. Otherwise other
                             // bonus spots are tried, and an empty cell gets the bonus block
                             // directly.
-                            Coordinate c = new Coordinate(2, 2);
-                            if (GetIfCubeOnGrid<Cube>(c, out Cube target))
+                            Coordinate center = new Coordinate(2, 2);
+                            if (GetIfCubeOnGrid<Cube>(center, out Cube target))
                             {
-                                Block isBlock = null;
+                                Block block = null;
                                 if (target is Block)
                                 {
-                                    isBlock = (Block)target;
+                                    block = (Block)target;
                                 }
 
-                                if (!(target is Player) && isBlock != null && !isBlock.isBonus)
+                                if (!(target is Player) && block != null && !block.isBonus)
                                 {
                                     RemoveCubeFromAllCubeList(target);
                                     CubeObjectPool.Push(target);
-                                    success = SpawnBlockAtCoodinate(new Coordinate(2, 2), true);
+                                    success = SpawnBlockAtCoodinate(center, true);
                                 }
                                 else
                                 {
@@ -540,7 +540,7 @@ public class GameController : MonoBehaviour
                             }
                             else
                             {
-                                spawnedCube = SpawnBlockAtCoodinate(new Coordinate(2, 2), true);
+                                spawnedCube = SpawnBlockAtCoodinate(center, true);
                                 success = spawnedCube != null;
                             }
                         }
@@ -566,7 +566,7 @@ public class GameController : MonoBehaviour
                 }
                 else if (adjustedRound % 4 == 3)
                 {
-                    if (adjustedRound2 >= 25)
+                    if (step >= 25)
                     {
                         success = GetRandomAmongPlayer(out seed, true, true);
 
@@ -605,12 +605,12 @@ public class GameController : MonoBehaviour
                 }
 
                 // bombFrequency is computed but not used below.
-                int bombFrequency = 5 - Mathf.FloorToInt(adjustedRound2 / 10f);
+                int bombFrequency = 5 - Mathf.FloorToInt(step / 10f);
                 bombFrequency = Mathf.Clamp(bombFrequency, 2, 5);
 
                 needToAnounce = HintType.Bomb;
-                int rBomb = Mathf.FloorToInt((round + 1) / 2f);
-                if (rBomb % 10 == 0)
+                int nextStep = Mathf.FloorToInt((round + 1) / 2f);
+                if (nextStep % 10 == 0)
                 {
                     needToAnounce = HintType.FullBomb;
                 }
@@ -903,17 +903,17 @@ public class GameController : MonoBehaviour
 
     private CrossBomb SpawnCrossBombAtCoordinate(Coordinate coordinate)
     {
-        CrossBomb block = CubeObjectPool.Pop<CrossBomb>();
+        CrossBomb crossBomb = CubeObjectPool.Pop<CrossBomb>();
 
-        block.transform.SetParent(environment);
+        crossBomb.transform.SetParent(environment);
 
-        block.MoveToCoordinate(coordinate, true, 0.25f);
+        crossBomb.MoveToCoordinate(coordinate, true, 0.25f);
 
-        block.PlaySpawnAnimation();
+        crossBomb.PlaySpawnAnimation();
 
-        allCube.Add(block);
+        allCube.Add(crossBomb);
 
-        return block;
+        return crossBomb;
     }
 
 
@@ -1012,22 +1012,22 @@ public class GameController : MonoBehaviour
 
         availableCoordinate = Coordinate.Zero;
 
-        int safety = 0;
+        int index = 0;
 
         do
         {
-            // Removing an entry shifts the next one into the same index, so safety only advances
+            // Removing an entry shifts the next one into the same index, so index only advances
             // when it keeps one.
-            if (!GetIfBlockSpawnAvailable(availabeList[safety], isPreventMatch, isPreventGameOver))
+            if (!GetIfBlockSpawnAvailable(availabeList[index], isPreventMatch, isPreventGameOver))
             {
-                availabeList.Remove(availabeList[safety]);
+                availabeList.Remove(availabeList[index]);
             }
             else
             {
-                safety++;
+                index++;
             }
         }
-        while (safety < availabeList.Count);
+        while (index < availabeList.Count);
 
         bool success = availabeList.Count > 0;
 
@@ -1998,44 +1998,44 @@ public class GameController : MonoBehaviour
             {
                 // Duration scales with cells travelled, with slideMoveDuration spread over five
                 // cells. Example: 0.5s and 3 cells gives 0.3s.
-                float t = (target - origin).GetLongistOffset() * slideMoveDuration / 5f;
+                float moveDuration = (target - origin).GetLongistOffset() * slideMoveDuration / 5f;
 
-                // b grows from 0 toward 1 as groups separated by gaps are passed. With no gaps it
-                // is 1, so the curve is evaluated at 0 for every cube.
-                float b = (gapCount == 0 ? 1 : ((float)gapProgress / (float)gapCount));
+                // gapRatio grows from 0 toward 1 as groups separated by gaps are passed. With no gaps
+                // it is 1, so the curve is evaluated at 0 for every cube.
+                float gapRatio = (gapCount == 0 ? 1 : ((float)gapProgress / (float)gapCount));
 
-                float b2 = cubeMoveCurve.Evaluate(1 - b) * slideMoveDuration / 5f;
+                float moveDelay = cubeMoveCurve.Evaluate(1 - gapRatio) * slideMoveDuration / 5f;
 
                 // A bomb pops at the moment the player would reach it. That time is the player's
                 // full travel time minus this cube's own travel time.
-                float a = slideMoveDuration * playerMoveOffset / 5f - t;
+                float popDelay = slideMoveDuration * playerMoveOffset / 5f - moveDuration;
 
 
 
                 if (cube is Player)
                 {
-                    performWait = t + b2;
+                    performWait = moveDuration + moveDelay;
                 }
 
                 if (bomb != null)
                 {
-                    bomb.PlayPopOutAnimation(slideMoveDuration / 5f, a);
-                    bombDelayList.Add(a);
+                    bomb.PlayPopOutAnimation(slideMoveDuration / 5f, popDelay);
+                    bombDelayList.Add(popDelay);
                     bombPosList.Add(bomb.transform.position);
 
                     RemoveCubeFromAllCubeList(cube);
                 }
                 else if (crossBomb != null)
                 {
-                    crossBomb.PlayPopOutAnimation(slideMoveDuration / 5f, a);
-                    crossBombDelayList.Add(a + crossBombPrepareWait);
+                    crossBomb.PlayPopOutAnimation(slideMoveDuration / 5f, popDelay);
+                    crossBombDelayList.Add(popDelay + crossBombPrepareWait);
                     RemoveCubeFromAllCubeList(cube);
 
                     crossBombPosList.Add(cube.coordinate);
                 }
                 else
                 {
-                    cube.MoveToCoordinate(target, cubeMoveCurve, t, b2);
+                    cube.MoveToCoordinate(target, cubeMoveCurve, moveDuration, moveDelay);
                 }
 
                 isMovementComplete = true;
@@ -2117,10 +2117,10 @@ public class GameController : MonoBehaviour
         for (int i = 0; i < gameSize; i++)
         {
             CrossBomb crossBomb = null;
-            Coordinate a_h = new Coordinate(coordinate.x, i);
+            Coordinate cell_h = new Coordinate(coordinate.x, i);
             // The delay grows 0.1s per cell from the centre, so the wave spreads outward.
             float delayTime = (Mathf.Abs(coordinate.y - i)) * 0.1f;
-            if (CrossBombExplode_Grid(a_h, delayTime, out crossBomb))
+            if (CrossBombExplode_Grid(cell_h, delayTime, out crossBomb))
             {
                 totalAddScore++;
                 if (crossBomb != null)
@@ -2129,9 +2129,9 @@ public class GameController : MonoBehaviour
                 }
             }
 
-            Coordinate a_v = new Coordinate(i, coordinate.y);
+            Coordinate cell_v = new Coordinate(i, coordinate.y);
             float delayTime_v = (Mathf.Abs(coordinate.x - i)) * 0.1f;
-            if (CrossBombExplode_Grid(a_v, delayTime_v, out crossBomb))
+            if (CrossBombExplode_Grid(cell_v, delayTime_v, out crossBomb))
             {
                 totalAddScore++;
                 if (crossBomb != null)
@@ -2478,8 +2478,8 @@ public class GameController : MonoBehaviour
         // passes.
         lastGlowIntesity = Mathf.Lerp(lastGlowIntesity, targetGlowIntensity, 1f - Mathf.Pow(0.95f, Time.deltaTime * 60f));
 
-        var val = Mathf.Exp(lastGlowIntesity) - 1;
-        FxProNS.BloomHelper.Mat.SetFloat("_BloomIntensity", val);
+        var bloomIntensity = Mathf.Exp(lastGlowIntesity) - 1;
+        FxProNS.BloomHelper.Mat.SetFloat("_BloomIntensity", bloomIntensity);
     }
     #endregion
 
@@ -2512,11 +2512,11 @@ public class GameController : MonoBehaviour
         gameMusicSource.enabled = !(volume_game == 0 && gameMusicSource.volume <= crossBombPrepareWait);
         titleMusicSource.enabled = !(volume_title == 0 && titleMusicSource.volume <= 0.011f);
 
-        float quickAndDirty = 0;
+        float timeScalePitchWeight = 0;
 
-        var pitchControl = 1 - quickAndDirty;
+        var pitchControl = 1 - timeScalePitchWeight;
 
-        var sumTimeScale = Time.timeScale * quickAndDirty + pitchControl;
+        var sumTimeScale = Time.timeScale * timeScalePitchWeight + pitchControl;
 
         if (isPause)
         {
@@ -2529,15 +2529,15 @@ public class GameController : MonoBehaviour
             gameMusicSource.pitch = Mathf.Lerp(0.33f, sumTimeScale, gameMusicSource.volume);
         }
 
-        var castOffMin = 500f;
-        var castOffMax = 22000f;
+        var cutOffMin = 500f;
+        var cutOffMax = 22000f;
 
-        float cutOffFrequency = Mathf.Lerp(castOffMin, castOffMax, Time.timeScale);
+        float cutOffFrequency = Mathf.Lerp(cutOffMin, cutOffMax, Time.timeScale);
 
         for (int i = 0; i < lowPassFilters.Length; i++)
         {
             // Above the max frequency the filter has no effect, so it is turned off instead.
-            if (cutOffFrequency == castOffMax)
+            if (cutOffFrequency == cutOffMax)
             {
                 lowPassFilters[i].enabled = false;
             }
