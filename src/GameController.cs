@@ -15,14 +15,14 @@ public class GameController : MonoBehaviour
     private bool isGaming;
     private int round;
     private int score;
-    static UnityEngine.Camera _mainCamera;
-    public static UnityEngine.Camera mainCamera
+    static Camera _mainCamera;
+    public static Camera mainCamera
     {
         get
         {
             if (_mainCamera == null)
             {
-                _mainCamera = UnityEngine.Camera.main;
+                _mainCamera = Camera.main;
             }
             return _mainCamera;
         }
@@ -341,7 +341,7 @@ public class GameController : MonoBehaviour
         float tableX = halfSize - halfSizeFraction;
         table.localPosition = new Vector3(tableX, table.localPosition.y, tableX);
 
-        tableOffset = new Vector3(this.environment.position.x, 0, this.environment.position.z);
+        tableOffset = new Vector3(environment.position.x, 0, environment.position.z);
 
         lastScoreLevel = 0;
 
@@ -351,7 +351,7 @@ public class GameController : MonoBehaviour
         fullBombHint.localPosition = Vector3.up * -20;
 
         allCube.Add(player);
-        this.player.PlayRotateAnimation(Coordinate.Right);
+        player.PlayRotateAnimation(Coordinate.Right);
 
         SetHint(HintType.None);
 
@@ -368,7 +368,7 @@ public class GameController : MonoBehaviour
 
         hintImage.DOComplete();
         hintImage.transform.localScale = Vector3.zero;
-        hintImage.transform.DOScale(Vector3.one * 1f, 0.6f).SetEase(Ease.OutElastic);
+        hintImage.transform.DOScale(Vector3.one, 0.6f).SetEase(Ease.OutElastic);
 
         if (hintType == HintType.None)
         {
@@ -458,9 +458,7 @@ public class GameController : MonoBehaviour
 
             int nextStep = Mathf.FloorToInt((round + 1) / 2f);
 
-            bool condition = nextStep % bonusFrequency == 0 && step > 0;
-
-            if (condition)
+            if (nextStep % bonusFrequency == 0 && step > 0)
             {
                 needToAnounce = HintType.BonusBlock;
             }
@@ -474,9 +472,7 @@ public class GameController : MonoBehaviour
             {
                 if (adjustedRound % 4 == 1)
                 {
-                    bool condition = step % bonusFrequency == 0 && step > 0;
-
-                    if (condition)
+                    if (step % bonusFrequency == 0 && step > 0)
                     {
                         if (bonusLevel < 3)
                         {
@@ -604,10 +600,6 @@ public class GameController : MonoBehaviour
                     spawnedCube = SpawnBlockAtCoodinate(seed);
                 }
 
-                // bombFrequency is computed but not used below.
-                int bombFrequency = 5 - Mathf.FloorToInt(step / 10f);
-                bombFrequency = Mathf.Clamp(bombFrequency, 2, 5);
-
                 needToAnounce = HintType.Bomb;
                 int nextStep = Mathf.FloorToInt((round + 1) / 2f);
                 if (nextStep % 10 == 0)
@@ -703,7 +695,7 @@ public class GameController : MonoBehaviour
 
                 if (!target.isBonus)
                 {
-                    availabeForConvert.Add((Block)cube);
+                    availabeForConvert.Add(target);
                 }
             }
         }
@@ -752,7 +744,7 @@ public class GameController : MonoBehaviour
 
                 if (!target.isBonus)
                 {
-                    availabeForConvert.Add((Block)cube);
+                    availabeForConvert.Add(target);
                 }
             }
         }
@@ -995,7 +987,7 @@ public class GameController : MonoBehaviour
 
         if (success)
         {
-            availableCoordinate = availabeList[UnityEngine.Random.Range(0, availabeList.Count)];
+            availableCoordinate = availabeList[Random.Range(0, availabeList.Count)];
             availabeList.Remove(availableCoordinate);
         }
 
@@ -1033,7 +1025,7 @@ public class GameController : MonoBehaviour
 
         if (success)
         {
-            availableCoordinate = availabeList[UnityEngine.Random.Range(0, availabeList.Count)];
+            availableCoordinate = availabeList[Random.Range(0, availabeList.Count)];
         }
 
         return success;
@@ -1409,7 +1401,7 @@ public class GameController : MonoBehaviour
                 block_h.DOFlash(4, 0.6f);
             }
 
-            Block block_v = (Block)GetCubeOnGrid<Block>(new Coordinate(i, player.coordinate.y));
+            Block block_v = (Block)GetCubeOnGrid<Block>(new Coordinate(i, playerCoordinate.y));
 
             if (block_v != null)
             {
@@ -2002,7 +1994,7 @@ public class GameController : MonoBehaviour
 
                 // gapRatio grows from 0 toward 1 as groups separated by gaps are passed. With no gaps
                 // it is 1, so the curve is evaluated at 0 for every cube.
-                float gapRatio = (gapCount == 0 ? 1 : ((float)gapProgress / (float)gapCount));
+                float gapRatio = (gapCount == 0 ? 1 : ((float)gapProgress / gapCount));
 
                 float moveDelay = cubeMoveCurve.Evaluate(1 - gapRatio) * slideMoveDuration / 5f;
 
@@ -2460,9 +2452,7 @@ public class GameController : MonoBehaviour
 
         if (bombs.Length > 0)
         {
-            CrossBomb result = (CrossBomb) bombs[0];
-
-            return result;
+            return (CrossBomb)bombs[0];
         }
 
         return null;
@@ -2550,9 +2540,7 @@ public class GameController : MonoBehaviour
 
         float targetTimeScale = isPause ? 0 : 1;
 
-        float incre = inputCap;
-
-        float direction = incre * Mathf.Sign(targetTimeScale - Time.timeScale);
+        float direction = inputCap * Mathf.Sign(targetTimeScale - Time.timeScale);
 
         // Moves timeScale 0.05 per frame toward 0 when paused or 1 otherwise. The 0.01 floor keeps
         // it above zero, so coroutines keep ticking.
@@ -2739,9 +2727,7 @@ public class GameController : MonoBehaviour
 
     Vector3 Coordinate2TableVector3(Coordinate coordinate)
     {
-        Vector3 offset = coordinate.ToVector3();
-        Vector3 result = environment.localPosition + offset;
-        return result;
+        return environment.localPosition + coordinate.ToVector3();
     }
 
     IEnumerator FadeLoadingPanel(float startAlpha, float targetAlpha, float duration)
