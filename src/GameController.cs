@@ -2497,9 +2497,8 @@ public class GameController : MonoBehaviour
         titleMusicSource.volume = Mathf.Lerp(titleMusicSource.volume, volume_title, progress);
         gameMusicSource.volume = Mathf.Lerp(gameMusicSource.volume, volume_game, progress);
 
-        // Disables a source once it has faded almost to silence. crossBombPrepareWait (0.01)
-        // serves as the threshold here.
-        gameMusicSource.enabled = !(volume_game == 0 && gameMusicSource.volume <= crossBombPrepareWait);
+        // Disables a source once it has faded almost to silence.
+        gameMusicSource.enabled = !(volume_game == 0 && gameMusicSource.volume <= 0.01f);
         titleMusicSource.enabled = !(volume_title == 0 && titleMusicSource.volume <= 0.011f);
 
         float timeScalePitchWeight = 0;
@@ -2544,7 +2543,7 @@ public class GameController : MonoBehaviour
 
         // Moves timeScale 0.05 per frame toward 0 when paused or 1 otherwise. The 0.01 floor keeps
         // it above zero, so coroutines keep ticking.
-        Time.timeScale = Mathf.Clamp(Time.timeScale + direction, crossBombPrepareWait, 1);
+        Time.timeScale = Mathf.Clamp(Time.timeScale + direction, 0.01f, 1);
     }
     #endregion
 
