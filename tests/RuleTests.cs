@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-public class MendTests
+public class RuleTests
 {
     [Fact]
     public void ASpawnAskedToPreventGameOverRefusesTheCellThatCrushesThePlayer()
